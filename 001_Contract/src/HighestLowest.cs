@@ -1,0 +1,5 @@
+namespace Contract
+{
+    // Which extreme an ExtremeValueTimeList keeps.
+    public enum HighestLowest { High, Low };
+}
