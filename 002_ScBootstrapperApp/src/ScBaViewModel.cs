@@ -342,7 +342,7 @@ namespace ScBootstrapperApp
             lock (this)
             {
                 // Update the progress text
-                if (MessageType.ActionStart == e.MessageType)
+                if (InstallMessage.ActionStart == e.MessageType)
                 {
                     this.ProgressText = e.Message;
                 }
