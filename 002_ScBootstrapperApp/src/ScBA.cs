@@ -24,7 +24,7 @@ namespace ScBootstrapperApp
         /// </summary>
         public static void LaunchUrl(string url)
         {
-            Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+            Process.Start(url);
         }
 
         protected override void Run()
