@@ -141,13 +141,13 @@ namespace Contract
                             case ValueStatus.NewExtreme:
                                 // A new record throws away every earlier tied timestamp for this
                                 // id.
-                                var td1 = new List<Tuple<DateTimeOffset, Dictionary<RelatedValueId, double>>> { valueTuple };
-                                _valueDateDictionary[id] = new Tuple<double, List<Tuple<DateTimeOffset, Dictionary<RelatedValueId, double>>>>(newValue, td1);
+                                var newExtremeTimes = new List<Tuple<DateTimeOffset, Dictionary<RelatedValueId, double>>> { valueTuple };
+                                _valueDateDictionary[id] = new Tuple<double, List<Tuple<DateTimeOffset, Dictionary<RelatedValueId, double>>>>(newValue, newExtremeTimes);
 
                                 return true;
                             case ValueStatus.NotExist:
-                                var td2 = new List<Tuple<DateTimeOffset, Dictionary<RelatedValueId, double>>> { valueTuple };
-                                var valueDateTime = new Tuple<double, List<Tuple<DateTimeOffset, Dictionary<RelatedValueId, double>>>>(newValue, td2);
+                                var firstTimes = new List<Tuple<DateTimeOffset, Dictionary<RelatedValueId, double>>> { valueTuple };
+                                var valueDateTime = new Tuple<double, List<Tuple<DateTimeOffset, Dictionary<RelatedValueId, double>>>>(newValue, firstTimes);
                                 _valueDateDictionary.Add(id, valueDateTime);
                                 return true;
                         }
