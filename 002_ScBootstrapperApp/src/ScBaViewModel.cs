@@ -376,28 +376,28 @@ namespace ScBootstrapperApp
 
                 if (Display.Full == this.Bootstrapper.Command.Display)
                 {
-                    MessageBoxButton msgbox = MessageBoxButton.OK;
+                    MessageBoxButton buttons = MessageBoxButton.OK;
                     // Only the low four bits of UIHint select the button set. Values other than 0,
                     // 1, 3 and 4 fall back to a plain OK box.
                     switch (e.UIHint & 15)
                     {
-                        case 0: msgbox = MessageBoxButton.OK; break;
-                        case 1: msgbox = MessageBoxButton.OKCancel; break;
-                        case 3: msgbox = MessageBoxButton.YesNoCancel; break;
-                        case 4: msgbox = MessageBoxButton.YesNo; break;
+                        case 0: buttons = MessageBoxButton.OK; break;
+                        case 1: buttons = MessageBoxButton.OKCancel; break;
+                        case 3: buttons = MessageBoxButton.YesNoCancel; break;
+                        case 4: buttons = MessageBoxButton.YesNo; break;
                     }
                     result = MessageBoxResult.None;
                     // Invoke blocks this engine callback until the box is closed, so result is
                     // filled in before it is copied into e.Result.
                     ScBA.MainView.Dispatcher.Invoke(new Action(() =>
                     {
-                        result = MessageBox.Show(ScBA.MainView, e.ErrorMessage, "System Chronicle", msgbox, MessageBoxImage.Error);
+                        result = MessageBox.Show(ScBA.MainView, e.ErrorMessage, "System Chronicle", buttons, MessageBoxImage.Error);
                     }));
                     // Button-set numbers from the hint equal the MessageBoxButton values here, so
                     // the answer goes back to the engine only when the hint was one of the four
                     // mapped sets. Otherwise the engine's own default stays. The cast relies on
                     // MessageBoxResult and Result sharing numbers (OK 1, Cancel 2, Yes 6, No 7).
-                    if ((e.UIHint & 15) == (int)msgbox) e.Result = (Result)result;
+                    if ((e.UIHint & 15) == (int)buttons) e.Result = (Result)result;
                 }
             }
         }
@@ -481,10 +481,10 @@ namespace ScBootstrapperApp
             // ShareHardware before Plan runs. It is skipped when sharing is already on.
             if (!ShareHardware)
             {
-                ShareHardwareDialog shareHardware = new ShareHardwareDialog();
-                shareHardware.Owner = ScBA.MainView;
-                shareHardware.DataContext = this;
-                shareHardware.ShowDialog();
+                ShareHardwareDialog dialog = new ShareHardwareDialog();
+                dialog.Owner = ScBA.MainView;
+                dialog.DataContext = this;
+                dialog.ShowDialog();
             }
 
             Plan(LaunchAction.Install);
@@ -507,31 +507,31 @@ namespace ScBootstrapperApp
         /// </summary>
         private void ParseCommandLine()
         {
-            string[] s = this.Bootstrapper.Command.GetCommandLineArgs();
-            for (int i = 0; i < s.Length; i++)
+            string[] args = this.Bootstrapper.Command.GetCommandLineArgs();
+            for (int i = 0; i < args.Length; i++)
             {
                 // Keys match case-insensitively, and unknown arguments are ignored. A repeated key
                 // overwrites the earlier value.
-                if (s[i].StartsWith("InstallFolder=", StringComparison.InvariantCultureIgnoreCase))
+                if (args[i].StartsWith("InstallFolder=", StringComparison.InvariantCultureIgnoreCase))
                 {
                     // The split limit of 2 keeps any further '=' characters as part of the folder
                     // value.
-                    string[] split = s[i].Split(new[] { '=' }, 2);
+                    string[] split = args[i].Split(new[] { '=' }, 2);
                     // Path.Combine returns the second part unchanged when it is rooted.
                     // "InstallFolder=D:\App" stays D:\App, while "InstallFolder=App" resolves
                     // under the current directory.
                     InstallDirectory = Path.Combine(Environment.CurrentDirectory, split[1]);
                 }
-                else if (s[i].StartsWith("CreateDesktopShortcut=", StringComparison.InvariantCultureIgnoreCase))
+                else if (args[i].StartsWith("CreateDesktopShortcut=", StringComparison.InvariantCultureIgnoreCase))
                 {
                     // Any value that does not end in "yes", including an empty one, turns the
                     // option off.
-                    if (s[i].EndsWith("yes", StringComparison.InvariantCultureIgnoreCase)) CreateDesktopShortcut = true;
+                    if (args[i].EndsWith("yes", StringComparison.InvariantCultureIgnoreCase)) CreateDesktopShortcut = true;
                     else CreateDesktopShortcut = false;
                 }
-                else if (s[i].StartsWith("ShareHardware=", StringComparison.InvariantCultureIgnoreCase))
+                else if (args[i].StartsWith("ShareHardware=", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    if (s[i].EndsWith("yes", StringComparison.InvariantCultureIgnoreCase)) ShareHardware = true;
+                    if (args[i].EndsWith("yes", StringComparison.InvariantCultureIgnoreCase)) ShareHardware = true;
                     else ShareHardware = false;
                 }
             }
